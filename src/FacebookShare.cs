@@ -47,9 +47,19 @@ public class FacebookShare : MonoBehaviour {
     }
 
     public void ShareToFacebookVictory() {
+        ShareToFacebookFeed();
     }
 
     public void ShareToFacebookLoss()
     {
+        ShareToFacebookFeed();
+    }
+
+    void ShareToFacebookFeed()
+    {
+        Application.OpenURL(FACEBOOK_URL + "?app_id=" + WWW.EscapeURL(FACEBOOK_APP_ID) + "&link=" + WWW.EscapeURL(linkParameter)
+            + "&name=" + WWW.EscapeURL(nameParameter) + "&caption=" + WWW.EscapeURL(captionParameter)
+            + "&description=" + WWW.EscapeURL(descriptionParameter) + "&picture=" + WWW.EscapeURL(pictureParameter)
+            + "&redirect_uri=" + WWW.EscapeURL(redirectParameter));
     }
 }

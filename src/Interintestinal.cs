@@ -60,5 +60,6 @@ public class Interintestinal : MonoBehaviour  {
 	}
 
 	public void showAD(){
+		AdBuddizBinding.ShowAd();
 	}
 }

@@ -89,8 +89,6 @@ public class MusicPlayer : MonoBehaviour {
                 sw.Close();
                 f.Close();
 
-                // Kept in the static field so it outlives this call.
-                voluumBinding = new VoluumBinding();
                 voluumBinding.ReportInstall();
                 voluumBinding.ReportConversion("0.0");
             }else{
@@ -178,6 +176,6 @@ public class MusicPlayer : MonoBehaviour {
         GetComponent<AudioSource>().Play();
     }
 
-    public static VoluumBinding voluumBinding;
+    public static VoluumBinding voluumBinding = new VoluumBinding();
     
 }

@@ -36,7 +36,7 @@ public class OfferWall : MonoBehaviour
 					}	
 
 			if(generateUniqueUserId()){
-								
+				Supersonic.Agent.initOfferwall("YOUR_SUPERSONIC_APP_KEY", uniqueUserId);
 			}
 		}
 			
@@ -44,16 +44,29 @@ public class OfferWall : MonoBehaviour
 	}
 
 	public void getOfferWallCredits(){
+		Supersonic.Agent.getOfferwallCredits();
 	}
 
 	void OnEnable()
 	{
-
+		SupersonicEvents.onOfferwallInitSuccessEvent += OfferwallInitSuccessEvent;
+		SupersonicEvents.onOfferwallInitFailEvent += OfferwallInitFailEvent;
+		SupersonicEvents.onOfferwallOpenedEvent += OfferwallOpenedEvent;
+		SupersonicEvents.onOfferwallShowFailEvent += OfferwallShowFailEvent;
+		SupersonicEvents.onOfferwallAdCreditedEvent += OfferwallAdCreditedEvent;
+		SupersonicEvents.onGetOfferwallCreditsFailEvent += GetOfferwallCreditsFailEvent;
+		SupersonicEvents.onOfferwallClosedEvent += OfferwallClosedEvent;
 	}
 
 	void OnDisable()
 	{
-
+		SupersonicEvents.onOfferwallInitSuccessEvent -= OfferwallInitSuccessEvent;
+		SupersonicEvents.onOfferwallInitFailEvent -= OfferwallInitFailEvent;
+		SupersonicEvents.onOfferwallOpenedEvent -= OfferwallOpenedEvent;
+		SupersonicEvents.onOfferwallShowFailEvent -= OfferwallShowFailEvent;
+		SupersonicEvents.onOfferwallAdCreditedEvent -= OfferwallAdCreditedEvent;
+		SupersonicEvents.onGetOfferwallCreditsFailEvent -= GetOfferwallCreditsFailEvent;
+		SupersonicEvents.onOfferwallClosedEvent -= OfferwallClosedEvent;
 	}
 
 	void OfferwallInitSuccessEvent()

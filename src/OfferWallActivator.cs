@@ -8,14 +8,18 @@ public class OfferWallActivator : MonoBehaviour {
 	public Shop shop;
 
 	void Start () {
-				
+		shop = (Shop)FindObjectOfType(typeof(Shop));
 	}
 
 	void Update () {
-
+		if(OfferWall.offerwallClosed){
+			hideMask();
+		}
 	}
 
 	public void showOfferWall(){
+		mask.SetActive(true);
+		Supersonic.Agent.showOfferwall();
 	}
 		
 		void hideMask(){

@@ -63,10 +63,17 @@ public class TwitterShare : MonoBehaviour
 
     public void ShareToTwitterVictory()
     {
+        ShareToTwitterIntent();
     }
 
     public void ShareToTwitterLoss()
     {
+        ShareToTwitterIntent();
+    }
+
+    void ShareToTwitterIntent()
+    {
+        Application.OpenURL(TWITTER_ADDRESS + "?text=" + WWW.EscapeURL(textToDisplay) + "&lang=" + WWW.EscapeURL(TWEET_LANGUAGE));
     }
 
 
