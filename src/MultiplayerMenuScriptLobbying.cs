@@ -93,7 +93,7 @@ public class MultiplayerMenuScriptLobbying : MonoBehaviour {
 	}
 
 	public void gotoMainMenu() {
-
+		Application.LoadLevel("MainMenu");
 	}
 
 	public void Connect(){

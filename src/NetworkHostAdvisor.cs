@@ -50,8 +50,8 @@ public class NetworkHostAdvisor : Photon.MonoBehaviour
             this.transform.rotation = Quaternion.Lerp(this.transform.rotation, realRotation, 0.1f);
 
             // Written every frame while a remote copy exists.
-            MultiplayerMenuScript.enemyName = enemyName;
-            MultiplayerMenuScript.enemyyyYYYY = true;
+            MultiplayerMenuScriptLobbying.enemyName = enemyName;
+            MultiplayerMenuScriptLobbying.enemyyyYYYY = true;
         }
     }
 
