@@ -1,6 +1,7 @@
 // The scene editor's part: small builders for the objects that the scenes repeat (an object, a
 // text, a button wired as in the inspector, a panel, a slime).
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -81,12 +82,15 @@ static class Parts
 		return slime;
 	}
 
+	/// <summary>Half a circle of radius 0.8 on the slime's base, 0.8 below its top.</summary>
+	static readonly Vector2[] Dome = new[] { 0, 30, 60, 90, 120, 150, 180 }.Select(a => new Vector2(0.8f * (float)Math.Cos(a * Math.PI / 180), 0.8f * (float)Math.Sin(a * Math.PI / 180) - 0.4f)).ToArray();
+
 	/// <summary>A skin: the slime's dome, the collider the ball bounces off.</summary>
 	public static GameObject Skin(string name, GameObject slime, bool active)
 	{
 		var skin = Obj(name, slime, 0, 0, active);
 		skin.layer = 11;
-		Add<PolygonCollider2D>(skin).points = new[] { new Vector2(-0.8f, -0.4f), new Vector2(0, 0.4f), new Vector2(0.8f, -0.4f) };
+		Add<PolygonCollider2D>(skin).points = Dome;
 		return skin;
 	}
 

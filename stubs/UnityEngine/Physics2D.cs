@@ -1,6 +1,6 @@
 // Stand-in for Unity's 2D physics (Physics2D, Rigidbody2D, the colliders, Collision2D): gravity,
-// circles and boxes (a polygon acts as its bounding box), push-out with a bounce, and the contact
-// messages OnCollisionEnter2D, OnCollisionExit2D and OnTriggerEnter2D.
+// circles, boxes and convex polygons (against a box a polygon acts as its bounding box), push-out
+// with a bounce, and the contact messages OnCollisionEnter2D, OnCollisionExit2D and OnTriggerEnter2D.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -148,22 +148,37 @@ namespace UnityEngine
 				normal = distance > 1e-5f ? d / distance : Vector2.up;
 				depth = ea.x + eb.x - distance;
 			} else if (circleA || circleB) {
-				Vector2 circle = circleA ? ca : cb, box = circleA ? cb : ca, half = circleA ? eb : ea;
-				var radius = circleA ? ea.x : eb.x;
-				var closest = new Vector2(Mathf.Clamp(circle.x, box.x - half.x, box.x + half.x), Mathf.Clamp(circle.y, box.y - half.y, box.y + half.y));
-				var d = circle - closest;
-				var distance = d.magnitude;
-				if (distance > 1e-5f) {
-					normal = -d / distance;
-					depth = radius - distance;
-				} else {
-					BoxAxis(circle, radius * Vector2.one, box, half, out normal, out depth);
-				}
-				if (!circleA) normal = -normal;
+				var circle = (CircleCollider2D)(circleA ? a : b);
+				var other = circleA ? b : a;
+				var polygon = other as PolygonCollider2D;
+				var corners = polygon != null ? polygon.points : new[] { new Vector2(-1, -1), new Vector2(-1, 1), new Vector2(1, 1), new Vector2(1, -1) }.Select(p => new Vector2(p.x * other.extents.x, p.y * other.extents.y)).ToArray();
+				CirclePolygon(circle.centre - other.centre, circle.radius, corners, out normal, out depth);
+				if (circleA) normal = -normal;
 			} else {
 				BoxAxis(ca, ea, cb, eb, out normal, out depth);
 			}
 			return depth > -skin;
+		}
+
+		/// <summary>A circle (centre relative to the polygon's) against a convex polygon; the normal points from the polygon to the circle.</summary>
+		static void CirclePolygon(Vector2 centre, float radius, Vector2[] corners, out Vector2 normal, out float depth)
+		{
+			Vector2 closest = corners[0];
+			bool inside = true;
+			float side = 0;
+			for (var i = 0; i < corners.Length; i++) {
+				Vector2 p = corners[i], edge = corners[(i + 1) % corners.Length] - p;
+				var t = Mathf.Clamp01(Vector2.Dot(centre - p, edge) / Vector2.Dot(edge, edge));
+				var q = p + edge * t;
+				if ((centre - q).magnitude < (centre - closest).magnitude) closest = q;
+				var cross = edge.x * (centre.y - p.y) - edge.y * (centre.x - p.x);
+				if (cross * side < 0) inside = false;
+				if (cross != 0) side = cross;
+			}
+			var d = centre - closest;
+			var distance = d.magnitude;
+			normal = distance > 1e-5f ? (inside ? -d : d) / distance : Vector2.up;
+			depth = inside ? radius + distance : radius - distance;
 		}
 
 		/// <summary>The axis of least overlap between two boxes, pointing from the first to the second.</summary>
