@@ -83,7 +83,7 @@ static class Parts
 	}
 
 	/// <summary>Half a circle of radius 0.8 on the slime's base, 0.8 below its top.</summary>
-	static readonly Vector2[] Dome = new[] { 0, 30, 60, 90, 120, 150, 180 }.Select(a => new Vector2(0.8f * (float)Math.Cos(a * Math.PI / 180), 0.8f * (float)Math.Sin(a * Math.PI / 180) - 0.4f)).ToArray();
+	static readonly Vector2[] Dome = Enumerable.Range(0, 13).Select(i => i * 15).Select(a => new Vector2(0.8f * (float)Math.Cos(a * Math.PI / 180), 0.8f * (float)Math.Sin(a * Math.PI / 180) - 0.4f)).ToArray();
 
 	/// <summary>A skin: the slime's dome, the collider the ball bounces off.</summary>
 	public static GameObject Skin(string name, GameObject slime, bool active)

@@ -12,7 +12,7 @@ public class SlimeAI : MonoBehaviour {
 	/// <summary>The x range of this slime's half.</summary>
 	public float[] limits;
 	/// <summary>How far behind the ball, away from the net, the slime stands to send it back over.</summary>
-	public float hitOffset = 0.6f;
+	public float hitOffset = 0.25f;
 	public float reach = 2.5f;
 	public float jumpForce = 450000f;
 
