@@ -1,5 +1,6 @@
 // One test a job of ../shared/JOBS.md, started as its row says, through example/'s scenes.
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
@@ -249,14 +250,18 @@ public class Jobs
 		Interintestinal.showAdNow = true;
 		game.Run("wait 0.1");
 		Assert.Equal(shown + 1, game.Count("AdBuddizBinding.ShowAd()"));
+		var adLines = game.Log.Split('\n').Length;
+		game.Run("tap ShareTwitter");
+		Assert.Matches("(StartAppWrapper.showAd|PLACEMENT_ID_TWITTER|AdBuddizBinding.ShowAd)", string.Join("\n", game.Log.Split('\n').Skip(adLines - 1)));
 		game.Run("tap ShareFacebook", "tap Ads");
 		Assert.Contains("YOUR_DISPLAYIO_PLACEMENT_ID_FACEBOOK)", game.Log);
 		Assert.Contains("display.io.unity3dplugin.UnityPlug.Call(", game.Log);
 
+		shown = game.Count("AdBuddizBinding.ShowAd()");
 		PlayerPrefs.SetInt("AdsRemoved", 1);
 		Interintestinal.showAdNow = true;
 		game.Run("wait 0.1");
-		Assert.Equal(shown + 1, game.Count("AdBuddizBinding.ShowAd()"));
+		Assert.Equal(shown, game.Count("AdBuddizBinding.ShowAd()"));
 		var later = new Game(game.data).Start("MainMenu").Run("wait 0.1", "tap Shop", "wait 0.1");
 		Assert.False(later.Active("RemoveAds"));
 		Assert.Contains("VoluumBinding.ReportConversion(0.12)", later.Log);

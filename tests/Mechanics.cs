@@ -19,7 +19,10 @@ public class Mechanics
 		var ball = game.Get<Rigidbody2D>("Ball");
 		ball.transform.position = new Vector3(0, 2);
 		ball.velocity = new Vector2(-1.5f, 20);
-		game.Run("wait 2");
+		game.Run("wait 0.5");
+		var eye = GameObject.Find("Slime").transform.Find("Eye");
+		Assert.Equal(((Vector2)(game.At("Ball") - eye.position)).normalized.x * 0.05f, eye.Find("Pupil").position.x - eye.position.x, 3);
+		game.Run("wait 1.5");
 		Assert.Equal(-2.8f, game.At("Ball").y, 2);
 		Assert.Equal(0, Score.myPoints);
 		Assert.Equal(1, Score.theirPoints);
@@ -231,7 +234,9 @@ public class Mechanics
 	{
 		var game = new Game();
 		PlayerPrefs.SetInt("DidTutorial", 1);
-		var menu = game.Start("MainMenu").Run("wait 0.1", "tap Play", "tap Multiplayer", "wait 0.1").Get<MultiplayerMenuScript>("MultiplayerMenu");
+		var menu = game.Start("MainMenu").Run("wait 0.1", "tap Play", "tap Multiplayer", "wait 0.1", "key Escape").Get<MultiplayerMenuScript>("MultiplayerMenu");
+		Assert.True(game.Active("ExitPrompt"));
+		game.Run("tap ExitNo");
 		menu.showLobbyContainer();
 		menu.startGame();
 		game.Run("wait 2.1");
