@@ -4,6 +4,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +13,7 @@ public class Online
 	static string[] Screens(string output) { return output.Split("scene ", StringSplitOptions.RemoveEmptyEntries); }
 
 	[Fact]
-	public void TwoGamesMeetPlayOnTheSameMapAndBothCountThePointThenOneLeaves()
+	public async Task TwoGamesMeetPlayOnTheSameMapAndBothCountThePointThenOneLeaves()
 	{
 		var server = Programs.Server();
 		try {
@@ -22,8 +23,8 @@ public class Online
 			var first = Programs.Play("Splash", Player("Alice", 5, "quit"));
 			Thread.Sleep(2000);
 			var second = Programs.Play("Splash", Player("Bob", 3, "wait 1"));
-			var alice = Screens(first.Result);
-			var bob = Screens(second.Result);
+			var alice = Screens(await first);
+			var bob = Screens(await second);
 
 			Assert.Contains("EnemyName: Bob", alice[0]);
 			Assert.Contains("EnemyName: Alice", bob[0]);
@@ -47,7 +48,7 @@ public class Online
 	}
 
 	[Fact]
-	public void TheLobbyListsTheHostsRoomAndTheHostSeesWhoJoined()
+	public async Task TheLobbyListsTheHostsRoomAndTheHostSeesWhoJoined()
 	{
 		new Game().Start("MultiplayerLobby").Run("tap MenuBack", "wait 0.1");
 		Assert.Equal("MainMenu", Engine.loadedScene);
@@ -56,8 +57,8 @@ public class Online
 			var host = Programs.Play("MultiplayerLobby", "type Name Hosty", "tap SetName", "tap Host", "wait 6", "show", "wait 6", "show");
 			Thread.Sleep(2000);
 			var guest = Programs.Play("MultiplayerLobby", "type Name Guest", "tap SetName", "tap Find", "wait 1", "show", "tap PlayerButton(Clone)", "wait 2", "show", "wait 6", "show", "wait 3");
-			var hosted = Screens(host.Result);
-			var joined = Screens(guest.Result);
+			var hosted = Screens(await host);
+			var joined = Screens(await guest);
 
 			Assert.Contains("PlayerButton(Clone) [button]", joined[0]);
 			Assert.Contains("Text: Hosty", joined[0]);
