@@ -230,11 +230,13 @@ public class Mechanics
 	}
 
 	[Fact]
-	public void TheMenuCountdownLoadsTheMatchAndTheMatchCountdownServes()
+	public void TheOnlineMenuKeepsANameOnlyIfGivenAndItsCountdownLoadsTheMatchWhoseCountdownServes()
 	{
 		var game = new Game();
 		PlayerPrefs.SetInt("DidTutorial", 1);
-		var menu = game.Start("MainMenu").Run("wait 0.1", "tap Play", "tap Multiplayer", "wait 0.1", "key Escape").Get<MultiplayerMenuScript>("MultiplayerMenu");
+		PlayerPrefs.SetString("playerName", "Neo");
+		var menu = game.Start("MainMenu").Run("wait 0.1", "tap Play", "tap Multiplayer", "wait 0.1", "type Name", "key Return", "key Escape").Get<MultiplayerMenuScript>("MultiplayerMenu");
+		Assert.Equal("Neo", PlayerPrefs.GetString("playerName"));
 		Assert.True(game.Active("ExitPrompt"));
 		game.Run("tap ExitNo");
 		menu.showLobbyContainer();
