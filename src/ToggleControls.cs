@@ -31,6 +31,7 @@ public class ToggleControls : MonoBehaviour {
 			}
 			
 			CharacterTouch.toggleControlConfiguration = true;
+			GUIjoystick.toggleControlConfiguration = false;
 		} else {
 			text.text = "SLIDER";
 			PlayerPrefs.SetInt("Control",0);
@@ -39,6 +40,7 @@ public class ToggleControls : MonoBehaviour {
 			}
 
 			GUIjoystick.toggleControlConfiguration = true;
+			CharacterTouch.toggleControlConfiguration = false;
 		}
 		
 		// isSlider is static, so every instance shares the current mode.

@@ -156,29 +156,36 @@ public class Jobs
 	}
 
 	[Fact]
-	public void TheSliderTheJumpButtonAndSpaceMoveTheSlimeAndControlsSwitchMidMatch()
+	public void TheJoystickChosenInTheSettingsTheSliderTheJumpButtonAndSpaceMoveTheSlimeAndControlsSwitchMidMatch()
 	{
-		var game = new Game().Level(1);
+		var game = new Game();
+		PlayerPrefs.SetInt("DidTutorial", 1);
+		game.Start().Run("wait 1.2", "tap Settings", "tap Controls", "tap SettingsBack", "tap Play", "tap Levels", "tap Level1", "wait 0.1");
+		Assert.True(game.Get<GUIjoystick>("Slime").enabled);
+		Assert.False(game.Active("Slider"));
 		var x = game.At("Slime").x;
-		game.Run("touch 470 215", "wait 0.1", "touch 686 215", "wait 0.5", "release");
-		Assert.Equal(x + 2, game.At("Slime").x, 1);
+		game.Run("touch 470 215", "wait 0.1", "touch 578 215", "wait 0.2");
+		Assert.InRange(game.At("Slime").x - x, 1f, 3f);
+		x = game.At("Slime").x;
+		game.Run("release", "wait 0.2");
+		Assert.Equal(x, game.At("Slime").x, 2);
 		game.Run("tap Jump", "wait 0.2");
 		Assert.True(game.At("Slime").y > -2);
 		game.Run("wait 1", "key Space", "wait 0.2");
 		Assert.True(game.At("Slime").y > -2);
 
 		game.Run("wait 1", "tap Start", "wait 5.2", "tap Pause", "tap Controls", "tap Resume", "wait 0.1");
-		Assert.True(game.Get<GUIjoystick>("Slime").enabled);
-		Assert.False(game.Get<CharacterTouch>("Slime").enabled || game.Active("Slider"));
-		x = game.At("Slime").x;
-		game.Run("touch 578 215", "wait 0.1", "touch 470 215", "wait 0.2", "release");
-		Assert.InRange(game.At("Slime").x - x, -3f, -1f);
-		game.Run("tap Pause", "tap Controls", "tap Resume", "wait 0.1");
 		Assert.True(game.Get<CharacterTouch>("Slime").enabled && game.Active("Slider"));
 		Assert.False(game.Get<GUIjoystick>("Slime").enabled);
 		x = game.At("Slime").x;
 		game.Run("touch 470 215", "wait 0.1", "touch 362 215", "wait 0.5", "release");
 		Assert.Equal(x - 1, game.At("Slime").x, 1);
+		game.Run("tap Pause", "tap Controls", "tap Resume", "wait 0.1");
+		Assert.True(game.Get<GUIjoystick>("Slime").enabled);
+		Assert.False(game.Get<CharacterTouch>("Slime").enabled || game.Active("Slider"));
+		x = game.At("Slime").x;
+		game.Run("touch 578 215", "wait 0.1", "touch 470 215", "wait 0.2", "release");
+		Assert.InRange(game.At("Slime").x - x, -3f, -1f);
 	}
 
 	[Fact]

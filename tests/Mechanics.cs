@@ -214,22 +214,6 @@ public class Mechanics
 	}
 
 	[Fact]
-	public void AJoystickChosenInTheSettingsDrivesTheNextMatch()
-	{
-		var game = new Game();
-		PlayerPrefs.SetInt("DidTutorial", 1);
-		game.Start().Run("wait 1.2", "tap Settings", "tap Controls", "tap SettingsBack", "tap Play", "tap Levels", "tap Level1", "wait 0.1");
-		Assert.True(game.Get<GUIjoystick>("Slime").enabled);
-		Assert.False(game.Active("Slider"));
-		var x = game.At("Slime").x;
-		game.Run("touch 470 215", "wait 0.1", "touch 578 215", "wait 0.2");
-		Assert.InRange(game.At("Slime").x - x, 1f, 3f);
-		x = game.At("Slime").x;
-		game.Run("release", "wait 0.2");
-		Assert.Equal(x, game.At("Slime").x, 2);
-	}
-
-	[Fact]
 	public void TheOnlineMenuKeepsANameOnlyIfGivenAndItsCountdownLoadsTheMatchWhoseCountdownServes()
 	{
 		var game = new Game();
