@@ -76,7 +76,7 @@ public class MusicPlayer : MonoBehaviour {
             // Each service sits in its own try so one failing SDK does not stop the rest of
             // startup. Only this file's existence records that the install was reported; clearing
             // app data reports it again.
-            string path = Application.persistentDataPath + "VolleyKing.file";
+            string path = Path.Combine(Application.persistentDataPath, "VolleyKing.file");
             if (!File.Exists(path))
             {
                 status += ". Starting voluum (first time). File: " + path;
@@ -111,7 +111,7 @@ public class MusicPlayer : MonoBehaviour {
             Analytics.MonoSingleton<Analytics.Flurry>.Instance.LogEvent("Game Starts");
             
             // A separate marker, so the Flurry install event is tracked apart from the one above.
-            string path2 = Application.persistentDataPath + "VolleyKing.file2";
+            string path2 = Path.Combine(Application.persistentDataPath, "VolleyKing.file2");
             if (!File.Exists(path2))
             {
                 status += ". Logging flurry install (first time). File: " + path2;

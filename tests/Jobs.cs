@@ -17,7 +17,7 @@ public class Jobs
 		Assert.Equal(15, PlayerPrefs.GetInt("Coins"));
 		Assert.Equal(1, PlayerPrefs.GetInt("BoughtSkin_0"));
 		Assert.Equal(0, PlayerPrefs.GetInt("SelectedSkin", -1));
-		Assert.True(File.Exists(game.data + "VolleyKing.file") && File.Exists(game.data + "VolleyKing.file2"));
+		Assert.True(File.Exists(Path.Combine(game.data, "VolleyKing.file")) && File.Exists(Path.Combine(game.data, "VolleyKing.file2")));
 		Assert.Equal(1, game.Count("Flurry.LogEvent(Install)"));
 		Assert.Equal(1, game.Count("VoluumBinding.ReportInstall()"));
 		Assert.Contains("Flurry.StartSession", game.Log);
