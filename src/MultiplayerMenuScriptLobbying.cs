@@ -86,10 +86,12 @@ public class MultiplayerMenuScriptLobbying : MonoBehaviour {
 
 	public void cancelFindContainer() {
 		showHostOrClientContainer();
+		PhotonNetwork.Disconnect();
 	}
 
 	public void cancelHostContainer() {
 		showHostOrClientContainer();	
+		PhotonNetwork.Disconnect();
 	}
 
 	public void gotoMainMenu() {
@@ -149,6 +151,9 @@ public class MultiplayerMenuScriptLobbying : MonoBehaviour {
 		Debug.Log("Getting room list...");
 		RoomInfo[] rooms = PhotonNetwork.GetRoomList();
 		Debug.Log("Found " + rooms.Length + " rooms");
+		for(int i = gridLayouy.transform.childCount - 1; i >= 0; i--){
+			Destroy(gridLayouy.transform.GetChild(i).gameObject);
+		}
 		foreach(RoomInfo room in rooms){
 			Debug.Log("Room found: " + room.name);
 			if(room.playerCount==1){

@@ -67,6 +67,17 @@ public class Online
 			Assert.Contains("Counter", hosted[0]);
 			Assert.StartsWith("TestScenario1", hosted[1]);
 			Assert.StartsWith("TestScenario1", joined[2]);
+
+			// A finder's list follows the updates; a host that cancels leaves the room at once.
+			Environment.SetEnvironmentVariable("PHOTON_SERVER", Programs.Address);
+			var finder = new Game().Start("MultiplayerLobby").Run("type Name Finder", "tap SetName", "tap Find");
+			var cancelled = Programs.Play("MultiplayerLobby", "type Name Gone", "tap SetName", "tap Host", "wait 1", "tap LobbyCancel", "wait 5");
+			Func<int> listed = () => Engine.Objects.Count(o => o.name == "PlayerButton(Clone)");
+			for (var i = 0; i < 500 && listed() == 0; i++) { Thread.Sleep(20); finder.Run("wait 0.02"); }
+			Assert.Equal(1, listed());
+			for (var i = 0; i < 150 && listed() > 0; i++) { Thread.Sleep(20); finder.Run("wait 0.02"); }
+			Assert.Equal(0, listed());
+			await cancelled;
 		} finally {
 			server.Kill();
 		}
