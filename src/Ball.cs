@@ -293,7 +293,7 @@ public class Ball : Photon.MonoBehaviour {
 	[PunRPC]
 	public void giveInitialSpeed(Vector2 force, bool sameSide){
 		if (sameSide != Rules.playerIsLeft) {
-			if (Vo.x <= 0f) {
+			if (force.x <= 0f) {
 				remoteBallIsLeft = true;
 			}
 			Debug.Log ("Received initial speed");

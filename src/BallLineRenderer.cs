@@ -24,7 +24,7 @@ public class BallLineRenderer : MonoBehaviour {
 	void UpdateTrajectory(Vector3 initialPosition, Vector2 initialVelocity, Vector2 gravity){
 		int numSteps = 20;
 
-		float timeDelta = 1.0f/initialVelocity.magnitude;
+		float timeDelta = initialVelocity.magnitude > 0f ? 1.0f/initialVelocity.magnitude : 0f;
 		LineRenderer lineRenderer = GetComponent<LineRenderer>();
 		if (lineRenderer.enabled) {
 			lineRenderer.SetVertexCount (numSteps);

@@ -34,7 +34,8 @@ public class CornerRepeller : MonoBehaviour
     {
         if (other.gameObject.layer == 9)
         {
-            // Every entry of a layer 9 object starts its own countdown.
+            // Each entry of a layer 9 object restarts the one countdown.
+            StopAllCoroutines();
             StartCoroutine(startRepelCountdown(other));
         }
     }

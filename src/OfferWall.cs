@@ -95,9 +95,9 @@ public class OfferWall : MonoBehaviour
 		status = "I got OfferwallAdCreditedEvent, current credits = " + dict["credits"] + ", totalCredits = " + dict["totalCredits"];
 		// Reset together with credits once they are added to the coins.
 		offerwallClosed = true;
-		// This overwrites rather than adds, so a second award before the coins are updated
-		// replaces the first. int.Parse throws on a non-integer value.
-		credits = int.Parse(dict["credits"].ToString());
+		// Adds, so a second award before the coins are updated is kept. int.Parse throws on a
+		// non-integer value.
+		credits += int.Parse(dict["credits"].ToString());
 	}
 	
 	void GetOfferwallCreditsFailEvent(SupersonicError desc)

@@ -148,7 +148,7 @@ public class Rules : MonoBehaviour {
 						endlessPartyStarted = false;
 					}
 				}
-				difficultyOfEndless = maxPoints;
+				difficultyOfEndless = difficulty;
 				endlessLastPoint = Score.myPoints;
 			}
 			else {

@@ -198,6 +198,13 @@ namespace UnityEngine
 			return c;
 		}
 
+		internal static void StopCoroutines(MonoBehaviour owner)
+		{
+			foreach (var c in coroutines) {
+				if (c.owner == owner) c.done = true;
+			}
+		}
+
 		static void Step(Coroutine c)
 		{
 			c.frame = frameCount;

@@ -129,6 +129,8 @@ namespace UnityEngine
 			var method = Engine.FindMethod(GetType(), methodName);
 			return StartCoroutine((IEnumerator)method.Invoke(this, method.GetParameters().Length == 0 ? null : new[] { value }));
 		}
+
+		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 	}
 
 	public class Transform : Component
