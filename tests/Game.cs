@@ -56,6 +56,16 @@ public sealed class Game
 		return this;
 	}
 
+	/// <summary>Runs a frame at a time, letting what the network sends arrive, until done or the tries run out.</summary>
+	public Game Until(Func<bool> done, int tries)
+	{
+		for (var i = 0; i < tries && !done(); i++) {
+			System.Threading.Thread.Sleep(20);
+			Run("wait 0.02");
+		}
+		return this;
+	}
+
 	/// <summary>Main menu, then the level's button (the tutorial taken already unless asked for).</summary>
 	public Game Level(int level, bool tutorial = false)
 	{

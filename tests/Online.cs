@@ -73,9 +73,9 @@ public class Online
 			var finder = new Game().Start("MultiplayerLobby").Run("type Name Finder", "tap SetName", "tap Find");
 			var cancelled = Programs.Play("MultiplayerLobby", "type Name Gone", "tap SetName", "tap Host", "wait 1", "tap LobbyCancel", "wait 5");
 			Func<int> listed = () => Engine.Objects.Count(o => o.name == "PlayerButton(Clone)");
-			for (var i = 0; i < 500 && listed() == 0; i++) { Thread.Sleep(20); finder.Run("wait 0.02"); }
+			finder.Until(() => listed() > 0, 500);
 			Assert.Equal(1, listed());
-			for (var i = 0; i < 150 && listed() > 0; i++) { Thread.Sleep(20); finder.Run("wait 0.02"); }
+			finder.Until(() => listed() == 0, 150);
 			Assert.Equal(0, listed());
 			await cancelled;
 		} finally {
@@ -89,11 +89,7 @@ public class Online
 		var server = Programs.Server();
 		try {
 			Environment.SetEnvironmentVariable("PHOTON_SERVER", Programs.Address);
-			var game = new Game().Start().Run("wait 1.2", "tap Play", "tap Multiplayer", "wait 0.1", "type Name Solo", "tap Connect");
-			for (var i = 0; i < 100 && !PhotonNetwork.inRoom; i++) {
-				Thread.Sleep(20);
-				game.Run("wait 0.02");
-			}
+			var game = new Game().Start().Run("wait 1.2", "tap Play", "tap Multiplayer", "wait 0.1", "type Name Solo", "tap Connect").Until(() => PhotonNetwork.inRoom, 100);
 			Assert.True(Rules.isMultiplayer && PhotonNetwork.inRoom);
 			game.Run("pause", "wait 0.1");
 			Assert.Equal("MainMenu", Engine.loadedScene);
