@@ -26,7 +26,7 @@ public class MultiplayerMenuScript : MonoBehaviour {
 	private bool isConnected;
 	private bool sentName;
 
-	public static bool enemyyyYYYY;
+	public static bool enemyJoined;
     public GameObject enemyDisconnectedWindow;
 
     private bool playerConnectedToHost;

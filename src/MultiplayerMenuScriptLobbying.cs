@@ -21,7 +21,7 @@ public class MultiplayerMenuScriptLobbying : MonoBehaviour {
 	private bool isHost;
 	private bool isConnected;
 
-	public static bool enemyyyYYYY;
+	public static bool enemyJoined;
 
 	// Use this for initialization
 	void Start () {
@@ -30,8 +30,8 @@ public class MultiplayerMenuScriptLobbying : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if(enemyyyYYYY && isHost){
-			enemyyyyyYY();
+		if(enemyJoined && isHost){
+			showEnemy();
 		}
 	}
 
@@ -170,7 +170,7 @@ public class MultiplayerMenuScriptLobbying : MonoBehaviour {
 		}
 	}
 
-	public void enemyyyyyYY(){
+	public void showEnemy(){
 		loaders.SetActive(false);
 		enemyLeaders.SetActive(true);
 		enemyLeaders.GetComponent<Text>().text = enemyName;

@@ -51,7 +51,7 @@ public class NetworkHostAdvisor : Photon.MonoBehaviour
 
             // Written every frame while a remote copy exists.
             MultiplayerMenuScriptLobbying.enemyName = enemyName;
-            MultiplayerMenuScriptLobbying.enemyyyYYYY = true;
+            MultiplayerMenuScriptLobbying.enemyJoined = true;
         }
     }
 
