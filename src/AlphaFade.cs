@@ -53,7 +53,6 @@ public class AlphaFade : MonoBehaviour {
             }
             else
             {
-                float structureAlpha = 1f - (currentTime / timeItTakesToFade);
                 Color tempColor = Spritea.GetComponent<SpriteRenderer>().color;
                 // Snaps to the end values, since the last frame can overshoot timeItTakesToFade.
                 tempColor.a = 0f;

@@ -8,8 +8,7 @@ public class RemoveAdsEnabler : MonoBehaviour {
         if (PlayerPrefs.GetInt("AdsRemoved") == 0) {
             gameObject.SetActive(true);
         } else {
-            string toSend = "0.12";
-            MusicPlayer.voluumBinding.ReportConversion(toSend);
+            MusicPlayer.voluumBinding.ReportConversion("0.12");
             gameObject.SetActive(false);
         }
         adsButton = gameObject;

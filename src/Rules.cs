@@ -238,11 +238,9 @@ public class Rules : MonoBehaviour {
 		}
 		if (!iSpawned && otherPlayerReadyForSpawn) {
 			if (isHost && !mapChosen) {
-				int dice = Random.Range(0, 15);
-				chosenMap = dice;
-				backgrounds[dice].SetActive(true);
+				chosenMap = Random.Range(0, 15);
+				backgrounds[chosenMap].SetActive(true);
 				GetComponent<PhotonView> ().RPC ("sendLocation", PhotonTargets.All, chosenMap);
-				chosenMap = dice;
 				mapChosen = true;
 			}
 			else if (mapChosen) {
