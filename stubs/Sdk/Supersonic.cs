@@ -1,6 +1,6 @@
 // Stand-in for Supersonic's offerwall (an ad service): it answers as an offerwall on which nothing
-// is ever completed. init succeeds, show opens and then closes the wall, asking for the credits
-// credits 0. Each call is logged with its arguments; nothing is shown or sent.
+// is ever completed. init succeeds, show opens and then closes the wall, and asking for the credits
+// gives 0. Each call is logged with its arguments; nothing is shown or sent.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
