@@ -19,10 +19,10 @@ public class Online
 		try {
 			string[] Player(string name, int lobbyWait, string leave) => new[] {
 				"wait 1.5", "tap Play", "tap Multiplayer", "wait 0.5", "type Name " + name, "type Bet 5", "tap Connect", "wait " + lobbyWait, "show",
-				"wait 6", "show", "tap Start", "wait 15", "show", leave, "wait 1", "show" };
+				"wait 6", "show", "tap Start", "wait 15", "show", "wait 3", leave, "wait 1", "show" };
 			var first = Programs.Play("Splash", Player("Alice", 5, "quit"));
 			Thread.Sleep(2000);
-			var second = Programs.Play("Splash", Player("Bob", 3, "wait 1"));
+			var second = Programs.Play("Splash", Player("Bob", 3, "wait 4"));
 			var alice = Screens(await first);
 			var bob = Screens(await second);
 
